@@ -1,0 +1,27 @@
+using Android.App;
+using Firebase.Iid;
+using Android.Util;
+
+namespace DorvaTia.Droid
+{
+    [Service]
+    [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
+    public class MyFirebaseIIDService : FirebaseInstanceIdService
+    {
+        // Tag shared by every log line this service writes, so logcat can be filtered on it.
+        const string TAG = "MyFirebaseIIDService";
+
+        public override void OnTokenRefresh()
+        {
+            // Read inside the refresh callback because the token has just changed here.
+            var refreshedToken = FirebaseInstanceId.Instance.Token;
+            Log.Debug(TAG, "Refreshed token: " + refreshedToken);
+            // The token goes on to SendRegistrationToServer, which has an empty body.
+            SendRegistrationToServer(refreshedToken);
+        }
+
+        void SendRegistrationToServer(string token)
+        {
+        }
+    }
+}
