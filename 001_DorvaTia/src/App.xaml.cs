@@ -38,9 +38,9 @@ namespace DorvaTia
             // This must run after InitializeComponent, which loads the XAML resource dictionary
             // these entries are added to.
             fillUpResources();
-            if (Settings.InstanceHolder.HasAlreadyAgreedWithTerms)
+            if (Extras.Settings.InstanceHolder.HasAlreadyAgreedWithTerms)
             {
-                if (Settings.InstanceHolder.HasAlreadySeenInitialPages)
+                if (Extras.Settings.InstanceHolder.HasAlreadySeenInitialPages)
                 {
                     MainPage = new CustomNavigation(new MyCarsPage(pageType, carNumber, receiptNumber));
                     // The registration task is not awaited, so the constructor returns without

@@ -1,13 +1,6 @@
 using Xamarin.Forms;
 using DorvaTia.Extras.CustomViews;
 using DorvaTia.WebClient;
-using DorvaTia.Application.Managers;
-using DorvaTia.UI.Screens.MainForm;
-using DorvaTia.UI.Screens.Manager.ScreenHeaderScreen;
-using DorvaTia.UI.Screens.Manager.LaunchScreen;
-using DorvaTia.UI.Screens.Authorization.LoginForm;
-using DorvaTia.UI.Screens.Authorization.OTPForm;
-using DorvaTia.UI.Screens.Manager.StartSreen;
 
 namespace DorvaTia
 {

@@ -5,8 +5,6 @@ using DorvaTia.Extras;
 using DorvaTia.Extras.CustomViews;
 using DorvaTia.Extras.Helpers;
 using DorvaTia.Extras.Model.Interfaces;
-using DorvaTia.Extras.Model.ViewModel;
-using DorvaTia.Extras.Model.ViewModel.Cars;
 using DorvaTia.Extras.Settings;
 using DorvaTia.WebClient;
 using DorvaTia.WebClient.DTO;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DorvaTia.Extras.CustomViews;
-using DorvaTia.Extras.Enums;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -44,18 +43,18 @@ namespace DorvaTia.Pages
 
 			if (_imageCount > 0)
 			{
-				carouselImages.ItemSelected += (o, e) =>
+				carouselImages.CurrentItemChanged += (o, e) =>
 				{
 					// IndexOf compares references to the wrapped items, so it finds the page; a
 					// selection that is not one of them gives -1, and no dot is highlighted.
-					_selectedImgIndex = urls.IndexOf(e.SelectedItem as CarouselImageUrl);
+					_selectedImgIndex = urls.IndexOf(e.CurrentItem as CarouselImageUrl);
 
 					initBtns(_selectedImgIndex);
 				};
 
-				carouselImages.PositionSelected += (o, e) =>
+				carouselImages.PositionChanged += (o, e) =>
 				{
-					_selectedImgIndex = (int)e.SelectedPosition;
+					_selectedImgIndex = (int)e.CurrentPosition;
 					initBtns(_selectedImgIndex);
 				};
 			}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorvaTia.Extras.CustomViews;
 using DorvaTia.Extras.Settings;
+using IndicatorView = DorvaTia.Extras.CustomViews.IndicatorView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

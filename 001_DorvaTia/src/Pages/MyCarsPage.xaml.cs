@@ -1,8 +1,6 @@
-using DorvaTia.Enums;
 using DorvaTia.Extras;
 using DorvaTia.Extras.CustomViews;
 using DorvaTia.Extras.DependencyServices;
-using DorvaTia.Extras.Enums;
 using DorvaTia.Extras.Helpers;
 using DorvaTia.Extras.Model.Interfaces;
 using DorvaTia.Extras.Settings;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using DorvaTia.Extras;
 using DorvaTia.Extras.Helpers;
-using DorvaTia.Extras.Model;
 using DorvaTia.Extras.Model.Interfaces;
 using DorvaTia.Extras.Settings;
 using DorvaTia.WebClient;

@@ -19,7 +19,7 @@ namespace DorvaTia.WebClient
     {
         HttpClient _client;
 
-        const string BaseUrl = @"https://parking-api.example";
+        static readonly string BaseUrl = Environment.GetEnvironmentVariable("DORVATIA_API_URL") ?? @"https://parking-api.example";
 
         const string Agreement = @"CustomerAggrement";
         const string CarsCoverDataResource = @"GetCarsCoverData_Ver2";
@@ -71,7 +71,7 @@ namespace DorvaTia.WebClient
         {
             get
             {
-                var regId = Settings.InstanceHolder.RegId;
+                var regId = Extras.Settings.InstanceHolder.RegId;
 
                 if (!string.IsNullOrEmpty(regId))
                 {
@@ -89,16 +89,16 @@ namespace DorvaTia.WebClient
         {
             try
             {
-                var deviceTypeString = Settings.InstanceHolder.PlatformSpecifics.DeviceTypeStringified;
+                var deviceTypeString = Extras.Settings.InstanceHolder.PlatformSpecifics.DeviceTypeStringified;
 
                 // Nothing is sent until a registration id is stored. With an empty id this returns
                 // without a request.
                 if (RegId.IsEmpty())
                     return;
 
-                var appVersion = Settings.InstanceHolder.PlatformSpecifics.GetAppStoreVersion();
+                var appVersion = Extras.Settings.InstanceHolder.PlatformSpecifics.GetAppStoreVersion();
 
-                var nativeRegId = Settings.InstanceHolder.PlatformSpecifics.NotificationsToken;
+                var nativeRegId = Extras.Settings.InstanceHolder.PlatformSpecifics.NotificationsToken;
 
                 // Any failure while posting the registration, including a timeout, ends here and
                 // does not reach the caller. AcceptAggrementAsync therefore still returns the
@@ -311,7 +311,7 @@ namespace DorvaTia.WebClient
             {
                 checkNetAndThrowException();
 
-                var softVersion = Settings.InstanceHolder.PlatformSpecifics.GetAppStoreVersion();
+                var softVersion = Extras.Settings.InstanceHolder.PlatformSpecifics.GetAppStoreVersion();
 
                 // Only the app version is sent. RegId is not used, since this call obtains it.
                 var newRegResponseString = await _client.GetStringAsync($"{BaseUrl}/{NewRegistrationResource}?softVersion={softVersion}");

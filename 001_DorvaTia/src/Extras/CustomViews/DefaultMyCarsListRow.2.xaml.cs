@@ -7,6 +7,13 @@ using DorvaTia.Extras.Markups;
 namespace DorvaTia.Extras.CustomViews {
     public partial class DefaultMyCarsListRow : ViewCell {
 
+        // The views the handlers in DefaultMyCarsListRow.xaml.cs reach; built below.
+        private Grid outerGrid, topGridView, achievementView;
+        private ColumnDefinition column;
+        private StackLayout carNameStack, policeError;
+        private BoxView policeHoverHelperView, ctParkHoverHelperView, sashviHoverHelperView, bgPoliceError;
+        private Label textThatNeedsLeading;
+
         /// <summary>
         /// Resolves an embedded image path through the ImageFromResource markup extension with a
         /// null service provider.

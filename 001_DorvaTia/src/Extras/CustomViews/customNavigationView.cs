@@ -120,7 +120,7 @@ namespace DorvaTia.Extras.CustomViews
                         // must also handle navigation and start with the matching tab selected.
                         var stack = new StackLayout();
                         stack.Children.Add(new Image { VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.Fill,
-                            Source = ImageSource.FromResource("DorvaTia.Images.BottomNavigation.comingSoon.png", null)});
+                            Source = ImageSource.FromResource("DorvaTia.Images.BottomNavigation.comingSoon.png", (System.Reflection.Assembly)null)});
                         var newNavigationView = new customNavigationView { VerticalOptions = LayoutOptions.End };
                         newNavigationView.LetSelfDecideRootNavigation();
                         // Selection is set without firing, so building the placeholder does not
