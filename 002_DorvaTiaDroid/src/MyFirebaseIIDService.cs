@@ -1,6 +1,7 @@
 using Android.App;
 using Firebase.Iid;
 using Android.Util;
+using DorvaTia.WebClient;
 
 namespace DorvaTia.Droid
 {
@@ -16,12 +17,14 @@ namespace DorvaTia.Droid
             // Read inside the refresh callback because the token has just changed here.
             var refreshedToken = FirebaseInstanceId.Instance.Token;
             Log.Debug(TAG, "Refreshed token: " + refreshedToken);
-            // The token goes on to SendRegistrationToServer, which has an empty body.
+            // The token goes on to SendRegistrationToServer, which registers the device again.
             SendRegistrationToServer(refreshedToken);
         }
 
-        void SendRegistrationToServer(string token)
+        async void SendRegistrationToServer(string token)
         {
+            // RegisterForNotificationAsync reads the new token through IPlatformSpecifics.
+            await HttpWebClient.Instance.RegisterForNotificationAsync();
         }
     }
 }

@@ -5,6 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using DorvaTia.Extras.Effects;
 using DorvaTia.Droid.CustomViews;
 
+[assembly: ResolutionGroupName(EffectGroup.Name)]
 [assembly: ExportEffect(typeof(BoldLabelEffectDroid), "BoldLabelEffectDroid")]
 namespace DorvaTia.Droid.CustomViews
 {

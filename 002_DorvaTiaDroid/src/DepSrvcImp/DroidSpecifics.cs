@@ -1,5 +1,4 @@
 using Android.OS;
-using DorvaTia.Extras.ConcreteClasses;
 using DorvaTia.Extras.DependencyServices;
 using System;
 using Xamarin.Forms;

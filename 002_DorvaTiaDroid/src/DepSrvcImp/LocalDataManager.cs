@@ -22,7 +22,7 @@ namespace DorvaTia.Droid.DepSrvcImp
 
         public LocalDataManager()
         {
-            _prefs = Application.Context.GetSharedPreferences(_fileName, FileCreationMode.Private);
+            _prefs = Android.App.Application.Context.GetSharedPreferences(_fileName, FileCreationMode.Private);
         }
 
         /// <summary>
