@@ -277,10 +277,10 @@ namespace Android.Content
     }
 
     /// <summary>Preferences kept in a file per name under the device folder, a key=value line each.</summary>
-    class FileSharedPreferences : ISharedPreferences, ISharedPreferencesEditor
+    class FileSharedPreferences : ISharedPreferences
     {
+        static readonly object _lock = new object();
         readonly string _name;
-        Dictionary<string, string> _pending;
 
         public FileSharedPreferences(string name) { _name = name; }
 
@@ -290,21 +290,41 @@ namespace Android.Content
             ? File.ReadAllLines(path).Select(l => l.Split(new[] { '=' }, 2)).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1]))
             : new Dictionary<string, string>();
 
-        string get(string key) => read().TryGetValue(key, out var value) ? value : null;
+        string get(string key)
+        {
+            lock (_lock)
+                return read().TryGetValue(key, out var value) ? value : null;
+        }
 
         public string GetString(string key, string defValue) => get(key) ?? defValue;
         public int GetInt(string key, int defValue) => int.TryParse(get(key), out var v) ? v : defValue;
         public bool GetBoolean(string key, bool defValue) => bool.TryParse(get(key), out var v) ? v : defValue;
 
-        public ISharedPreferencesEditor Edit() { _pending = read(); return this; }
-        public ISharedPreferencesEditor PutString(string key, string value) { _pending[key] = value ?? string.Empty; return this; }
-        public ISharedPreferencesEditor PutInt(string key, int value) { _pending[key] = value.ToString(); return this; }
-        public ISharedPreferencesEditor PutBoolean(string key, bool value) { _pending[key] = value.ToString(); return this; }
+        public ISharedPreferencesEditor Edit() => new Editor(this);
 
-        public bool Commit()
+        /// <summary>Holds its changes until Commit writes them into the file.</summary>
+        class Editor : ISharedPreferencesEditor
         {
-            File.WriteAllLines(path, _pending.Select(o => Uri.EscapeDataString(o.Key) + "=" + Uri.EscapeDataString(o.Value)));
-            return true;
+            readonly FileSharedPreferences _prefs;
+            readonly Dictionary<string, string> _changes = new Dictionary<string, string>();
+
+            public Editor(FileSharedPreferences prefs) { _prefs = prefs; }
+
+            public ISharedPreferencesEditor PutString(string key, string value) { _changes[key] = value ?? string.Empty; return this; }
+            public ISharedPreferencesEditor PutInt(string key, int value) { _changes[key] = value.ToString(); return this; }
+            public ISharedPreferencesEditor PutBoolean(string key, bool value) { _changes[key] = value.ToString(); return this; }
+
+            public bool Commit()
+            {
+                lock (_lock)
+                {
+                    var values = _prefs.read();
+                    foreach (var change in _changes)
+                        values[change.Key] = change.Value;
+                    File.WriteAllLines(_prefs.path, values.Select(o => Uri.EscapeDataString(o.Key) + "=" + Uri.EscapeDataString(o.Value)));
+                }
+                return true;
+            }
         }
     }
 
