@@ -68,9 +68,20 @@ namespace DorvaTia.Tests
             InstanceHolder.UserPrivateNumber = personalNumber;
             InstanceHolder.HasAlreadyAgreedWithTerms = InstanceHolder.HasAlreadySeenInitialPages = true;
             Launch(pageType, carNumber, receiptNumber);
-            await Until(() => Shown is Pages.MyCarsPage);
+            if (pageType == null)
+                await Loaded();
             return customer;
         }
+
+        /// <summary>Waits for my cars to show its loaded list, and returns that list.</summary>
+        protected static async Task<ListView> Loaded()
+        {
+            await Until(() => Shown is Pages.MyCarsPage page && page.FindByName<ListView>("myCarsListView").ItemsSource != null);
+            return Shown.FindByName<ListView>("myCarsListView");
+        }
+
+        protected static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         protected static async Task Until(Func<bool> condition, int seconds = 15)
         {
