@@ -73,10 +73,11 @@ namespace DorvaTia.Tests
             return customer;
         }
 
-        /// <summary>Waits for my cars to show its loaded list, and returns that list.</summary>
+        /// <summary>Waits for my cars to finish loading its list, and returns that list.</summary>
         protected static async Task<ListView> Loaded()
         {
-            await Until(() => Shown is Pages.MyCarsPage page && page.FindByName<ListView>("myCarsListView").ItemsSource != null);
+            await Until(() => Shown is Pages.MyCarsPage page && page.FindByName<ListView>("myCarsListView").ItemsSource != null
+                && !Field<Extras.CustomViews.LoadingView>(page, "_loading").IsVisible);
             return Shown.FindByName<ListView>("myCarsListView");
         }
 

@@ -37,8 +37,7 @@ namespace DorvaTia.Tests
             Assert.Contains(second, l => l.Text == "6 თვე");
 
             // BB002BB's last fine is six months old: announced, and the share hands on its level link.
-            Assert.True(Shown.FindByName<Grid>("msgBoxHolder").IsVisible);
-            Assert.Equal("6 თვე", Shown.FindByName<Label>("popupFirstLine").Text);
+            await Until(() => Shown.FindByName<Grid>("msgBoxHolder").IsVisible && Shown.FindByName<Label>("popupFirstLine").Text == "6 თვე");
             Tap(Shown, "fbSHareTapped");
             Assert.Equal("android.intent.action.VIEW https://www.facebook.com/sharer/sharer.php?u=http://levels.example/DriverLevel/6?stateNumber=BB002BB",
                 AndroidHost.StartedIntents.Single().ToString());
