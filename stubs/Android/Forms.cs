@@ -61,6 +61,23 @@ namespace Xamarin.Forms
             protected override void DisableTimer() { }
         }
 
+        /// <summary>The app's own files, in a folder of the device.</summary>
+        class IsolatedStorage : IIsolatedStorageFile
+        {
+            readonly string _root;
+
+            public IsolatedStorage(string root) { _root = root; Directory.CreateDirectory(root); }
+
+            string full(string path) => Path.Combine(_root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(full(path), mode, access, share));
+        }
+
         class AndroidPlatformServices : IPlatformServices
         {
             public bool IsInvokeRequired => false;
@@ -94,7 +111,7 @@ namespace Xamarin.Forms
 
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage(Path.Combine(Android.AndroidHost.DeviceDir, "files"));
 
             public void OpenUriAction(Uri uri) =>
                 Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));

@@ -104,7 +104,8 @@ namespace DorvaTia.Tests
 
         /// <summary>Every element under root, itself first.</summary>
         protected static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+            new[] { root }.Concat(((IElementController)root).LogicalChildren
+                .Concat(root is ListView list && list.Header is Element header ? new[] { header } : new Element[0]).SelectMany(All));
 
         protected static IEnumerable<T> All<T>(Element root) => All(root).OfType<T>();
 
