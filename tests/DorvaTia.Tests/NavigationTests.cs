@@ -44,5 +44,22 @@ namespace DorvaTia.Tests
             await SignedIn(null, "Badge", "BB002BB", null, "AA001AA", "BB002BB");
             await Until(() => Shown.FindByName<Grid>("msgBoxHolder").IsVisible && Shown.FindByName<Label>("popupFirstLine").Text == "6 თვე");
         }
+
+        [Fact]
+        public void TapOnTheSelectedTabFiresOnlyWhenAskedTo()
+        {
+            Launch();
+            var bar = new customNavigationView();
+            var fired = 0;
+            bar.OnPageItemSelected += (s, e) => fired++;
+            bar.SetSelectedPageItem(BottomNavigationPageType.Main);
+            var main = All<BottomNavigationItem>(bar).First();
+
+            TapView(main);
+            Assert.Equal(0, fired);
+            bar.ShouldFireClickOnSelectedItemClick = true;
+            TapView(main);
+            Assert.Equal(1, fired);
+        }
     }
 }

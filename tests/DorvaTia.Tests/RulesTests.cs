@@ -45,5 +45,21 @@ namespace DorvaTia.Tests
 
             Assert.Equal(new[] { "ეს ავტომობილი უკვე დამატებულია", "არ არის კავშირი ინტერნეტთან", "მოხდა შეცდომა, სცადეთ მოგვიანებით" }, shown);
         }
+
+        [Fact]
+        public void FineStatusesDecidePaidProcessingAndColour()
+        {
+            var paid = new ParkPenaltyDTO { Status = "გადახდილი" };
+            var processing = new ParkPenaltyDTO { Status = "მუშავდება" };
+            var open = new ParkPenaltyDTO { Status = "გადაუხდელი" };
+            Assert.Equal((true, false, true, "გადახდილია"), (paid.IsPaid, paid.IsProcessing, paid.IsAllOk, paid.NonNumberedLabelText));
+            Assert.Equal((false, true, true, "მუშავდება"), (processing.IsPaid, processing.IsProcessing, processing.IsAllOk, processing.NonNumberedLabelText));
+            Assert.False(open.IsAllOk);
+            Assert.Equal(new[] { App.ColOkGreen, App.ColWarninYellow, App.DeepPurpleColor, App.ColOkGreen },
+                new[] { paid, processing, open, new ParkPenaltyDTO { Status = "გადახდილი, მუშავდება" } }.Select(o => o.IPayBgColor));
+
+            Assert.True(new PatrolPenaltyDTO { Status = "გადახდილია" }.IsPaid);
+            Assert.False(new PatrolPenaltyDTO { Status = "გადახდილი" }.IsPaid);
+        }
     }
 }
