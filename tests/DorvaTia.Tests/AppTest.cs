@@ -81,6 +81,10 @@ namespace DorvaTia.Tests
             return Shown.FindByName<ListView>("myCarsListView");
         }
 
+        /// <summary>Waits for the condition with the page on top done loading.</summary>
+        protected static Task Settled(Func<bool> condition) =>
+            Until(() => condition() && All<Extras.CustomViews.LoadingView>(Shown).All(o => !o.IsVisible));
+
         protected static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 

@@ -14,7 +14,7 @@ namespace DorvaTia.Tests
         static async Task<ListView> OpenFromRow(string area, string listName)
         {
             TapView(Field<BoxView>(Rows(Shown.FindByName<ListView>("myCarsListView"))[0], area));
-            await Until(() => Shown.FindByName<ListView>(listName)?.ItemsSource is System.Collections.IList { Count: > 0 });
+            await Settled(() => Shown.FindByName<ListView>(listName)?.ItemsSource is System.Collections.IList { Count: > 0 });
             return Shown.FindByName<ListView>(listName);
         }
 

@@ -49,7 +49,7 @@ namespace DorvaTia.Tests
             TapView(Field<BoxView>(Rows(Shown.FindByName<ListView>("myCarsListView"))[0], "sashviHoverHelperView"));
             Tap(Shown, "onUpdateSashviTapped");
             var list = Shown.FindByName<ListView>("listView");
-            await Until(() => list.ItemsSource != null);
+            await Settled(() => list.ItemsSource != null);
 
             var groups = ((System.Collections.Generic.IEnumerable<BuyPermitPage.SashviGrouper>)list.ItemsSource).ToList();
             Assert.Equal(new[] { "მსუბუქი", "სატვირთო" }, groups.Select(o => o.Category));
