@@ -23,7 +23,7 @@ namespace DorvaTia.Tests
             var picker = page.FindByName<Picker>("cityPicker");
             var notifications = page.FindByName<Switch>("notificationsSwitch");
             var mobile = page.FindByName<Entry>("mobileEntry");
-            await Until(() => picker.SelectedIndex == 1);
+            await Settled(() => picker.SelectedIndex == 1);
             Assert.Equal((false, true, "555000000"), (notifications.IsToggled, page.FindByName<Switch>("smsSwitch").IsToggled, mobile.Text));
 
             mobile.Text = "5550";
