@@ -208,8 +208,10 @@ namespace Android.Content.PM
     /// <summary>Knows the app from its AndroidManifest.xml and no other app.</summary>
     public class PackageManager
     {
-        internal static XElement Manifest =>
-            XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root;
+        static readonly Lazy<XElement> _manifest = new Lazy<XElement>(() =>
+            XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root);
+
+        internal static XElement Manifest => _manifest.Value;
 
         public PackageInfo GetPackageInfo(string packageName, int flags)
         {

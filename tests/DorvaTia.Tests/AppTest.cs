@@ -81,6 +81,16 @@ namespace DorvaTia.Tests
             return Shown.FindByName<ListView>("myCarsListView");
         }
 
+        /// <summary>Waits for the payment page, goes back from it, and returns what it was asked to pay.</summary>
+        protected static async Task<PaymentRequest> PaymentShown(Page from)
+        {
+            await Until(() => Shown is Pages.WebViewPaymentPage);
+            var url = ((UrlWebViewSource)All<WebView>(Shown).Single().Source).Url;
+            await Shown.Navigation.PopAsync();
+            await Until(() => Shown == from);
+            return Server.Payments[url.Split('/').Last()];
+        }
+
         /// <summary>Waits for the condition with the page on top done loading.</summary>
         protected static Task Settled(Func<bool> condition) =>
             Until(() => condition() && All<Extras.CustomViews.LoadingView>(Shown).All(o => !o.IsVisible));

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using DorvaTia.Pages;
-using ParkingApi;
 using Xamarin.Forms;
 using Xunit;
 
@@ -16,15 +15,6 @@ namespace DorvaTia.Tests
             TapView(Field<BoxView>(Rows(Shown.FindByName<ListView>("myCarsListView"))[0], area));
             await Settled(() => Shown.FindByName<ListView>(listName)?.ItemsSource is System.Collections.IList { Count: > 0 });
             return Shown.FindByName<ListView>(listName);
-        }
-
-        static async Task<PaymentRequest> PaymentShown(Page from)
-        {
-            await Until(() => Shown is WebViewPaymentPage);
-            var url = ((UrlWebViewSource)All<WebView>(Shown).Single().Source).Url;
-            await Shown.Navigation.PopAsync();
-            await Until(() => Shown == from);
-            return Server.Payments[url.Split('/').Last()];
         }
 
         [Fact]

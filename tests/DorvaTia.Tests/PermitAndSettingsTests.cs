@@ -55,10 +55,9 @@ namespace DorvaTia.Tests
             Assert.Equal(new[] { "მსუბუქი", "სატვირთო" }, groups.Select(o => o.Category));
             Assert.Equal(new[] { "BT-CAR-1M", "BT-TRUCK-1M" }, groups.SelectMany(o => o).Select(o => o.PaymentServiceCode));
 
+            var page = Shown;
             list.NotifyRowTapped(1, 0);
-            await Until(() => Shown is WebViewPaymentPage);
-            var url = ((UrlWebViewSource)Shown.FindByName<WebView>("webView").Source).Url;
-            var paid = Server.Payments[url.Split('/').Last()].Transactions.Single();
+            var paid = (await PaymentShown(page)).Transactions.Single();
             Assert.Equal(("BT-TRUCK-1M", "AA001AA", 80m), (paid.ServiceCode, paid.AbonentCode, paid.Amount));
         }
 
