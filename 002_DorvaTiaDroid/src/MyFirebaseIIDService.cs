@@ -23,6 +23,9 @@ namespace DorvaTia.Droid
 
         async void SendRegistrationToServer(string token)
         {
+            // Where the app has not started, Forms is not set up; App registers the token at its next start.
+            if (!Xamarin.Forms.Forms.IsInitialized) return;
+
             // RegisterForNotificationAsync reads the new token through IPlatformSpecifics.
             await HttpWebClient.Instance.RegisterForNotificationAsync();
         }

@@ -23,7 +23,7 @@ namespace ParkingApi
     {
         public bool EnableAutoNotifications { get; set; }
         public bool EnableSMSCriticalNotifications { get; set; }
-        public string PhoneNumber { get; set; }
+        public string PhoneNumber { get; set; } = string.Empty;
         public int City { get; set; }
         public string PersonalNumber { get; set; }
     }

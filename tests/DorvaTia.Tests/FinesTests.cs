@@ -65,7 +65,7 @@ namespace DorvaTia.Tests
             Tap(Row(list, 0), "payViewBoxTapped");
             Assert.Equal("PK1001", (await PaymentShown(page)).Transactions.Single().AbonentCode);
             Tap(page, "allCtParkFeesPayment");
-            Assert.Equal(new[] { "PK1001", "PK1002", "PK1004" }, (await PaymentShown(page)).Transactions.Select(o => o.AbonentCode));
+            Assert.Equal(new[] { "PK1001", "PK1002" }, (await PaymentShown(page)).Transactions.Select(o => o.AbonentCode));
 
             list.NotifyRowTapped(1);
             await Until(() => Shown is CtParkDetailsPg);

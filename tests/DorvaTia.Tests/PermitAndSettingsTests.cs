@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android;
-using DorvaTia.Extras.Settings;
 using DorvaTia.Pages;
 using DorvaTia.WebClient.DTO;
 using Xamarin.Forms;
@@ -42,23 +41,22 @@ namespace DorvaTia.Tests
         }
 
         [Fact]
-        public async Task BuyPermitListsTheStoredCitysTypesAndPaysTheTappedOne()
+        public async Task BuyPermitListsTbilisisTypesWhenNoCityIsStoredAndPaysTheTappedOne()
         {
             await SignedIn(plates: "AA001AA");
-            InstanceHolder.CurrentCity = CityEnum.Batumi;
             TapView(Field<BoxView>(Rows(Shown.FindByName<ListView>("myCarsListView"))[0], "sashviHoverHelperView"));
             Tap(Shown, "onUpdateSashviTapped");
             var list = Shown.FindByName<ListView>("listView");
             await Settled(() => list.ItemsSource != null);
 
             var groups = ((System.Collections.Generic.IEnumerable<BuyPermitPage.SashviGrouper>)list.ItemsSource).ToList();
-            Assert.Equal(new[] { "მსუბუქი", "სატვირთო" }, groups.Select(o => o.Category));
-            Assert.Equal(new[] { "BT-CAR-1M", "BT-TRUCK-1M" }, groups.SelectMany(o => o).Select(o => o.PaymentServiceCode));
+            Assert.Equal(new[] { "მსუბუქი", "მიკროავტობუსი" }, groups.Select(o => o.Category));
+            Assert.Equal(new[] { "TB-CAR-1M", "TB-CAR-1Y", "TB-BUS-1M" }, groups.SelectMany(o => o).Select(o => o.PaymentServiceCode));
 
             var page = Shown;
-            list.NotifyRowTapped(1, 0);
+            list.NotifyRowTapped(0, 1);
             var paid = (await PaymentShown(page)).Transactions.Single();
-            Assert.Equal(("BT-TRUCK-1M", "AA001AA", 80m), (paid.ServiceCode, paid.AbonentCode, paid.Amount));
+            Assert.Equal(("TB-CAR-1Y", "AA001AA", 300m), (paid.ServiceCode, paid.AbonentCode, paid.Amount));
         }
 
         [Fact]

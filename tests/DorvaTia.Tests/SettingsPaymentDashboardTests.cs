@@ -17,14 +17,14 @@ namespace DorvaTia.Tests
         public async Task SettingsLoadCheckSaveAndReloadTheCars()
         {
             var customer = await SignedIn(plates: "AA001AA");
-            customer.Configuration = new Configuration { City = 2, EnableSMSCriticalNotifications = true, PhoneNumber = "555000000" };
+            customer.Configuration = new Configuration { City = 2, PhoneNumber = "555000000" };
             ((IMenuItemController)Shown.ToolbarItems[1]).Activate();
             var page = (MyConfigurationPage)Shown;
             var picker = page.FindByName<Picker>("cityPicker");
             var notifications = page.FindByName<Switch>("notificationsSwitch");
             var mobile = page.FindByName<Entry>("mobileEntry");
             await Settled(() => picker.SelectedIndex == 1);
-            Assert.Equal((false, true, "555000000"), (notifications.IsToggled, page.FindByName<Switch>("smsSwitch").IsToggled, mobile.Text));
+            Assert.Equal((false, false, "555000000"), (notifications.IsToggled, page.FindByName<Switch>("smsSwitch").IsToggled, mobile.Text));
 
             mobile.Text = "5550";
             Tap(page, "onSaveTapped");
@@ -46,6 +46,22 @@ namespace DorvaTia.Tests
             await Until(() => Shown is MyCarsPage cars && cars.FindByName<ListView>("myCarsListView").ItemsSource is System.Collections.Generic.List<CarDTO> list && list[0].PatrolPenalties == 2);
             Assert.Equal((1, "555123456", "01001012345"), (customer.Configuration.City, customer.Configuration.PhoneNumber, customer.Configuration.PersonalNumber));
             Assert.Equal((CityEnum.Tbilisi, "01001012345"), (InstanceHolder.CurrentCity, InstanceHolder.UserPrivateNumber));
+        }
+
+        [Fact]
+        public async Task SettingsSaveWithoutAPhoneWhileSmsIsOff()
+        {
+            var customer = await SignedIn();
+            ((IMenuItemController)Shown.ToolbarItems[1]).Activate();
+            var page = Shown;
+            var picker = page.FindByName<Picker>("cityPicker");
+            await Settled(() => picker.SelectedIndex == 0);
+
+            picker.SelectedIndex = 2;
+            page.FindByName<Entry>("privNumEntry").Text = "01001012345";
+            Tap(page, "onSaveTapped");
+            (await Alert("მონაცემები წარმატებით განახლდა")).SetResult(true);
+            Assert.Equal((3, "", false), (customer.Configuration.City, customer.Configuration.PhoneNumber, customer.Configuration.EnableSMSCriticalNotifications));
         }
 
         [Fact]

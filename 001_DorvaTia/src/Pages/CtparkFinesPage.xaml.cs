@@ -121,8 +121,6 @@ namespace DorvaTia.Pages
 
                 CTparkFees = fees.ToList<ICTParkFee>();
 
-                // The count and total use !IsAllOk, but pay-all below filters on !IsPaid. The
-                // header figures and the set actually sent for payment can therefore differ.
                 FeesCount = fees.Where(o => !o.IsAllOk).Count();
                 // The sum is cast to double for the binding. If there are no unpaid fines, Sum
                 // gives 0 and the header shows a total of 0.
@@ -204,7 +202,7 @@ namespace DorvaTia.Pages
 
                 // Returning when there is nothing unpaid still runs the finally block, which hides
                 // the loading view.
-                var fees = _ctParkFees.Where(o => !o.IsPaid).ToList();
+                var fees = _ctParkFees.Where(o => !o.IsAllOk).ToList();
 
                 if (fees.Count == 0)
                     return;

@@ -66,8 +66,8 @@ namespace DorvaTia.Pages
                 // saving adds the 1 back. The four picker items must stay in city-id order.
                 cityPicker.SelectedIndex = _config.City - 1;
                 notificationsSwitch.IsToggled = _config.EnableAutoNotifications;
-                smsSwitch.IsToggled = _config.EnableSMSCriticalNotifications;
                 mobileEntry.Text = _config.PhoneNumber;
+                smsSwitch.IsToggled = _config.EnableSMSCriticalNotifications;
                 privNumEntry.Text = _personalNumBef;
 
                 InstanceHolder.CurrentCity = (CityEnum) _config.City;

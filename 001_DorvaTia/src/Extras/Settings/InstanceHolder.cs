@@ -40,7 +40,12 @@ namespace DorvaTia.Extras.Settings
 
         public static CityEnum CurrentCity
         {
-            get { return (CityEnum)storage.GetInt(nameof(CurrentCity)); }
+            get
+            {
+                // A city never stored reads as Tbilisi, the first city of the settings picker.
+                var city = storage.GetInt(nameof(CurrentCity));
+                return city == 0 ? CityEnum.Tbilisi : (CityEnum)city;
+            }
             set { storage.SetInt(nameof(CurrentCity), (int)value); }
         }
 
