@@ -25,9 +25,9 @@ namespace DorvaTia.Droid
             base.OnElementChanged(e);
             Control.SetLineSpacing();
 
-            // LabelMxedruli and LabelMtavruli keep their own fonts, so this renderer leaves them
-            // untouched.
-            if(e.NewElement.GetType() == typeof(LabelMxedruli) || e.NewElement.GetType() == typeof(LabelMtavruli))
+            // A detached label (no new element), LabelMxedruli and LabelMtavruli are left
+            // untouched; the last two keep their own fonts.
+            if(e.NewElement == null || e.NewElement.GetType() == typeof(LabelMxedruli) || e.NewElement.GetType() == typeof(LabelMtavruli))
                 return;
 
             // Font errors are written to the console and the label keeps its default typeface.

@@ -212,6 +212,7 @@ namespace Xamarin.Forms.Platform.Android
         public TNativeView Control { get; private set; }
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+        protected virtual void UpdateBackgroundColor() { }
     }
 
     public class LabelRenderer : ViewRenderer<Label, global::Android.Widget.TextView> { }

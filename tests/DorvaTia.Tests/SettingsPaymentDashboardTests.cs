@@ -52,6 +52,7 @@ namespace DorvaTia.Tests
         public async Task SettingsSaveWithoutAPhoneWhileSmsIsOff()
         {
             var customer = await SignedIn();
+            customer.Configuration.PhoneNumber = null;
             ((IMenuItemController)Shown.ToolbarItems[1]).Activate();
             var page = Shown;
             var picker = page.FindByName<Picker>("cityPicker");

@@ -167,11 +167,18 @@ namespace DorvaTia.Pages
             try
             {
                 var isAdded = await HttpWebClient.Instance.AddNewCarAsync(carNumTxt.Text, techPassTxt.Text, _carModelStr);
-                await Navigation.PopAsync();
 
-                // The awaited refresh runs after the page is popped, so the list refreshes behind
-                // it. A null refresh action throws here, and the catch reports it.
-                await CarRefreshAction?.Invoke();
+                // A false result keeps the page open so the user can retry.
+                if (isAdded)
+                {
+                    await Navigation.PopAsync();
+
+                    // The awaited refresh runs after the page is popped, so the list refreshes
+                    // behind it. A null refresh action throws here, and the catch reports it.
+                    await CarRefreshAction?.Invoke();
+                }
+                else
+                    await this.DisplayAlert("ყურადღება", "მანქანა ვერ დაემატა, გთხოვთ სცადეთ ახლიდან", "გათიშვა");
             }
             catch (Exception ex)
                 {
@@ -220,9 +227,15 @@ namespace DorvaTia.Pages
                 // Save is reachable only in edit mode, since the save button is removed when no
                 // car was given.
                 var isEdited = await HttpWebClient.Instance.UpdateCustomerCar(_myCar.Id, carNumTxt.Text, techPassTxt.Text, _carModelStr);
-                await Navigation.PopAsync();
 
-                await CarRefreshAction?.Invoke();
+                if (isEdited)
+                {
+                    await Navigation.PopAsync();
+
+                    await CarRefreshAction?.Invoke();
+                }
+                else
+                    await this.DisplayAlert("ყურადღება", "მანქანა ვერ განახლდა, გთხოვთ სცადეთ ახლიდან", "გათიშვა");
             }
             catch (Exception ex)
                 {

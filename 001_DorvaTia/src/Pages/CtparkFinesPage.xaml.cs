@@ -127,9 +127,8 @@ namespace DorvaTia.Pages
                 TotalAmountToPay = (double) fees.Where(o => !o.IsAllOk).Sum(o => o.IPrice);
                 noFeesImg.IsVisible = fees.Count == 0;
 
-                // This is keyed on any fee existing, not on unpaid ones, so the pay-all bar still
-                // shows when every fine is settled.
-                HasAnythingToPay = fees.Count > 0;
+                // The pay-all bar shows only while some fine is unpaid.
+                HasAnythingToPay = FeesCount > 0;
                 // This assignment replaces the list bound through CTparkFees with the raw result,
                 // so later changes to CTparkFees no longer reach the list.
                 ctParkFeesList.ItemsSource = fees;

@@ -82,8 +82,8 @@ namespace DorvaTia.Pages {
             bottomNavigationView.SetSelectedPageItem(BottomNavigationPageType.Main);
             bottomNavigationView.LetSelfDecideRootNavigation();
             emptyImg.GestureRecognizers.Add(new TapGestureRecognizer() { Command = new Command(async () => { await openAddNewCarPage(); }) });
-            // The handler is never removed here, so it stays attached for as long as the
-            // connectivity plugin holds this page.
+            // The handler is removed after the first successful load, so the connectivity plugin
+            // holds this page only until then.
             CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
         }
 
@@ -193,6 +193,7 @@ namespace DorvaTia.Pages {
                 this.myCarsListView.ItemsSource = null;
                 this.myCarsListView.ItemsSource = data;
                 _carsLoadedAtLeastOnce = true;
+                CrossConnectivity.Current.ConnectivityChanged -= Current_ConnectivityChanged;
 
                 // A page opened for a badge notification shows that badge below instead, so the
                 // automatic new-level popup is skipped to avoid opening the popup twice.

@@ -24,6 +24,7 @@ namespace DorvaTia.Pages
 
         private int _cityIdBefore;
         private bool _hasCrashed;
+        private EventHandler<ToggledEventArgs> _notificationsToggled;
 
         public MyConfigurationPage()
         {
@@ -59,6 +60,9 @@ namespace DorvaTia.Pages
 
             try
             {
+                // A handler left from an earlier appearance is removed first, so the loaded values
+                // below request nothing and one toggle asks the platform once.
+                notificationsSwitch.Toggled -= _notificationsToggled;
                 _config = await HttpWebClient.Instance.GetCustomerConfiguration();
                 _cityIdBefore = _config.City;
 
@@ -66,7 +70,7 @@ namespace DorvaTia.Pages
                 // saving adds the 1 back. The four picker items must stay in city-id order.
                 cityPicker.SelectedIndex = _config.City - 1;
                 notificationsSwitch.IsToggled = _config.EnableAutoNotifications;
-                mobileEntry.Text = _config.PhoneNumber;
+                mobileEntry.Text = _config.PhoneNumber ?? string.Empty;
                 smsSwitch.IsToggled = _config.EnableSMSCriticalNotifications;
                 privNumEntry.Text = _personalNumBef;
 
@@ -74,7 +78,7 @@ namespace DorvaTia.Pages
 
                 // Subscribed only after the loaded values are assigned, so setting IsToggled from
                 // the server does not trigger a permission request.
-                notificationsSwitch.Toggled += (sender, args) =>
+                notificationsSwitch.Toggled += _notificationsToggled = (sender, args) =>
                 {
                     if (notificationsSwitch.IsToggled)
                     {
@@ -120,9 +124,9 @@ namespace DorvaTia.Pages
                 return;
             }
 
-            // _config.City only changes after a save, and the stored number only after the server
-            // accepts it, so the refresh runs only when the saved city or personal number differs
-            // from the values at load.
+            // _config.City keeps a new city only after a save, and the stored number changes only
+            // after the server accepts it, so the refresh runs only when the saved city or personal
+            // number differs from the values at load.
             if (_config.City != _cityIdBefore
                 || _personalNumBef != InstanceHolder.UserPrivateNumber)
             {
@@ -163,10 +167,15 @@ namespace DorvaTia.Pages
                     InstanceHolder.UserPrivateNumber = privNumEntry.Text;
                     await Navigation.PopAsync(App.NavigationAnimation);
                 }
+                else
+                {
+                    _config.City = _cityIdBefore;
+                }
             }
             catch (Exception ex)
             {
-                ex.DisplayException(DisplayAlert);
+                _config.City = _cityIdBefore;
+                await ex.DisplayException(DisplayAlert);
             }
             finally
             {

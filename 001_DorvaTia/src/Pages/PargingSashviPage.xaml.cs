@@ -91,7 +91,8 @@ namespace DorvaTia.Pages
                 var resourceName = InstanceHolder.PlatformSpecifics.HasProblemsWithCircularProgress
                     ? "DorvaTia.Files.index2.html"
                     : "DorvaTia.Files.indexNew.html";
-                htmlToLoad = new StreamReader(assembly.GetManifestResourceStream(resourceName)).ReadToEnd();
+                using (var reader = new StreamReader(assembly.GetManifestResourceStream(resourceName)))
+                    htmlToLoad = reader.ReadToEnd();
             }
 
             // Builds the initCircle call placed into the HTML; the last argument is left unquoted
@@ -149,7 +150,7 @@ namespace DorvaTia.Pages
                 {
                     colorCircle = "#1CFF33";
                     stringPath = "#806A00";
-                    bgWhiteCol = App.ColWarningRed;
+                    bgWhiteCol = App.ColOkGreen;
                 }
                 
                 amountLftDaysTxt.TextColor = amountLftTitTxt.TextColor = bgWhiteCol;

@@ -68,7 +68,7 @@ namespace DorvaTia.Pages
                 // fines of 50 and 30 plus a paid one of 20 give a total of 80 and a count of 2.
                 TotalAmountToPay = PoliceFees.Where(o => !o.IsPaid).Sum(o => o.IFeeAmount);
                 FeesCount = PoliceFees.Where(o => !o.IsPaid).Count();
-                HasAnythingToPay = PoliceFees.Count > 0;
+                HasAnythingToPay = FeesCount > 0;
 
                 noFeesImg.IsVisible = PoliceFees.Count == 0;
             }

@@ -161,7 +161,7 @@ namespace DorvaTia.WebClient
         {
             try
             {
-                string response = await _client.GetStringAsync($"{BaseUrl}/default/{CarPermits}?regId={RegId}&carStateNumber={carNumber}");
+                string response = await _client.GetStringAsync($"{BaseUrl}/default/{CarPermits}?regId={RegId}&carStateNumber={WebUtility.UrlEncode(carNumber)}");
 
                 response<List<ParkPermitDTO>> deserializedResponse = JsonConvert.DeserializeObject<response<List<ParkPermitDTO>>>(response);
                 deserializedResponse.CheckForError();
@@ -185,7 +185,7 @@ namespace DorvaTia.WebClient
                 checkNetAndThrowException();
                 try
                 {
-                    string resp = await _client.GetStringAsync($"{BaseUrl}/default/{ParkPenaltiesResource}?regId={RegId}&carStateNumber={carNumber}");
+                    string resp = await _client.GetStringAsync($"{BaseUrl}/default/{ParkPenaltiesResource}?regId={RegId}&carStateNumber={WebUtility.UrlEncode(carNumber)}");
 
                     response<List<ParkPenaltyDTO>> deserializedResponse = JsonConvert.DeserializeObject<response<List<ParkPenaltyDTO>>>(resp);
 
@@ -211,7 +211,7 @@ namespace DorvaTia.WebClient
             try
             {
                 checkNetAndThrowException();
-                var url = $"{BaseUrl}//Car/Add_Ver2/?regId={RegId}&stateNumber={stateNumber}&techPassportNumber={techPassportNumber}&model={carModel}";
+                var url = $"{BaseUrl}//Car/Add_Ver2/?regId={RegId}&stateNumber={WebUtility.UrlEncode(stateNumber)}&techPassportNumber={WebUtility.UrlEncode(techPassportNumber)}&model={WebUtility.UrlEncode(carModel)}";
                 var responseMsg = await _client.PostAsync(url, new StringContent(""));
 
                 string resp = await responseMsg.Content.ReadAsStringAsync();
@@ -283,7 +283,7 @@ namespace DorvaTia.WebClient
             {
                 checkNetAndThrowException();
 
-                var url = $"{BaseUrl}/default/{PatrolPenaltyResource}?regId={RegId}&carStateNumber={carStateNumber}";
+                var url = $"{BaseUrl}/default/{PatrolPenaltyResource}?regId={RegId}&carStateNumber={WebUtility.UrlEncode(carStateNumber)}";
                 try
                 {
                     var resp = await _client.GetStringAsync(url);
@@ -415,7 +415,7 @@ namespace DorvaTia.WebClient
             {
                 checkNetAndThrowException();
 
-                var resp = await _client.PostAsync($"{BaseUrl}/default/UpdateCustomerCar?regId={RegId}&carId={carId}&stateNumber={stateNum}&techPassportNumber={techNum}&model={carModel}", null);
+                var resp = await _client.PostAsync($"{BaseUrl}/default/UpdateCustomerCar?regId={RegId}&carId={carId}&stateNumber={WebUtility.UrlEncode(stateNum)}&techPassportNumber={WebUtility.UrlEncode(techNum)}&model={WebUtility.UrlEncode(carModel)}", null);
                 var respString = await resp.Content.ReadAsStringAsync();
                 var deserializedResponse = JsonConvert.DeserializeObject<response<object>>(respString);
 

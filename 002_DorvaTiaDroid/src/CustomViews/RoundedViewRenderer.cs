@@ -78,6 +78,14 @@ namespace DorvaTia.Droid.CustomViews
             }
         }
 
+        /// <summary>
+        /// The base would replace the rounded drawable with a plain colour; OnElementChanged and
+        /// OnElementPropertyChanged set the colour on the drawable instead.
+        /// </summary>
+        protected override void UpdateBackgroundColor()
+        {
+        }
+
         private void updateCornerRadius(double cornerRadius)
         {
             if (DroidView == null) return;

@@ -16,8 +16,9 @@ namespace DorvaTia.Droid.CustomViews
         protected override void OnElementChanged(ElementChangedEventArgs<Image> e)
         {
             base.OnElementChanged(e);
-            // NewElement is null when an element is detached, which would throw here.
-            e.NewElement.IsOpaque = true;
+            // NewElement is null when an element is detached; there is nothing to set then.
+            if (e.NewElement != null)
+                e.NewElement.IsOpaque = true;
         }
 
         public override bool OnTouchEvent(MotionEvent e)
