@@ -7,7 +7,7 @@ using DorvaTia.Extras.Markups;
 namespace DorvaTia.Extras.CustomViews {
     public partial class DefaultMyCarsListRow : ViewCell {
 
-        // The views the handlers in DefaultMyCarsListRow.xaml.cs reach; built below.
+        // The views the handlers in DefaultMyCarsListRow.cs reach; built below.
         private Grid outerGrid, topGridView, achievementView;
         private ColumnDefinition column;
         private StackLayout carNameStack, policeError;
