@@ -261,7 +261,7 @@ namespace DorvaTia.WebClient
             {
                 checkNetAndThrowException();
 
-                var url = $"{BaseUrl}/default/GetParkPenaltiy?regId={RegId}&violtionNumber={violtionNumber}";
+                var url = $"{BaseUrl}/default/{ParkPenaltyDetailResource}?regId={RegId}&violtionNumber={violtionNumber}";
                 var resp = await _client.GetStringAsync(url);
 
                 response<ParkDetailDTO> deserializedResponse = JsonConvert.DeserializeObject<response<ParkDetailDTO>>(resp);
