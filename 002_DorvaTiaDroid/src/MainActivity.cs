@@ -48,18 +48,18 @@ namespace DorvaTia.Droid
             {
                 // Runtime permissions only exist above API 22; request code 1 is passed back to
                 // OnRequestPermissionsResult.
-                if ((int)Build.VERSION.SdkInt > 22)
+                if (Build.VERSION.SdkInt > BuildVersionCodes.LollipopMr1)
                     RequestPermissions(new [] { Manifest.Permission.Camera }, 1);
             };
 
             // At API 22 and below the camera permission is granted at install, so the check
             // reports true.
-            InstanceHolder.CheckIfIHaveCamerapermission = () =>(int) Build.VERSION.SdkInt > 22
+            InstanceHolder.CheckIfIHaveCamerapermission = () => Build.VERSION.SdkInt > BuildVersionCodes.LollipopMr1
                 ? CheckSelfPermission(Manifest.Permission.Camera) == Permission.Granted : true;
 
 
             // SetStatusBarColor needs API 21 or later.
-            if ((int) Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 this.Window.SetStatusBarColor(App.PrimaryColor.ToAndroid());
         }
 

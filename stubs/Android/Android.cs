@@ -31,7 +31,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, P = 28 }
+    public enum BuildVersionCodes { JellyBean = 16, Lollipop = 21, LollipopMr1 = 22, M = 23, P = 28 }
 
     public static class Build
     {

@@ -45,7 +45,7 @@ namespace DorvaTia.Droid.CustomViews
 
             // The Background setter needs API 16; older devices use the deprecated
             // SetBackgroundDrawable.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 16)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.JellyBean)
             {
                 DroidView.Background = gd;
             }

@@ -46,7 +46,7 @@ namespace DorvaTia.Droid.DepSrvcImp
             {
                 // API levels below 21 (before Lollipop) are reported as having circular progress
                 // problems.
-                return (int)Build.VERSION.SdkInt < 21;
+                return Build.VERSION.SdkInt < BuildVersionCodes.Lollipop;
             }
         }
 
