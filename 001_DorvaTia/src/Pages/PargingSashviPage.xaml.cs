@@ -123,7 +123,7 @@ namespace DorvaTia.Pages
             string colorCircle = "#DB9006";
             string circleAmount = "42";
 
-            var bgWhiteCol = App.ColWarningRed;
+            var daysLabelColor = App.ColWarningRed;
 
             try
             {
@@ -144,16 +144,16 @@ namespace DorvaTia.Pages
                     colorCircle = "#2D8000";
                     stringPath = "#ffdc17";
 
-                    bgWhiteCol = App.ColWarninYellow;
+                    daysLabelColor = App.ColWarninYellow;
                 }
                 else if (degreeAngle >= 240)
                 {
                     colorCircle = "#1CFF33";
                     stringPath = "#806A00";
-                    bgWhiteCol = App.ColOkGreen;
+                    daysLabelColor = App.ColOkGreen;
                 }
                 
-                amountLftDaysTxt.TextColor = amountLftTitTxt.TextColor = bgWhiteCol;
+                amountLftDaysTxt.TextColor = amountLftTitTxt.TextColor = daysLabelColor;
             }
             catch
             {
