@@ -54,7 +54,7 @@ namespace DorvaTia.Pages
 
 				carouselImages.PositionChanged += (o, e) =>
 				{
-					_selectedImgIndex = (int)e.CurrentPosition;
+					_selectedImgIndex = e.CurrentPosition;
 					initBtns(_selectedImgIndex);
 				};
 			}
